@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
+{
+    public abstract class InputViewport : Viewport
+    {
+        public Point? CursorPosition;
+    }
+}
