@@ -43,8 +43,8 @@ namespace DalnoZo
           if( PixelFormat == PixelFormat.DXT3 )
           {
             Alphas = new uint[2];
-            Alphas[0] = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-            Alphas[1] = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+            Alphas[0] = Utility.ReadUInt32( Reader, false );
+            Alphas[1] = Utility.ReadUInt32( Reader, false );
           }
           
           int X = Block_X * 4;
@@ -58,7 +58,7 @@ namespace DalnoZo
           
           for( int Color_i = 0; Color_i < Color.Length; Color_i++ )
           {
-            Color[Color_i] = Utility.ReadUInt16( Reader, LittleEndianBits: false );
+            Color[Color_i] = Utility.ReadUInt16( Reader, false );
             
             A[Color_i] = 255;
             R[Color_i] = (byte)( ( ( Color[Color_i] >> 11 ) & 31 ) * 255 / 31 );
@@ -91,7 +91,7 @@ namespace DalnoZo
             B[3] = 0;
           }
           
-          uint Indexes = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+          uint Indexes = Utility.ReadUInt32( Reader, false );
           
           for( int x = 0; x < 4; x++ )
           {
@@ -131,39 +131,39 @@ namespace DalnoZo
     
     public static byte[] LoadDDS( BinaryReader Reader, out uint Width, out uint Height, out PixelFormat PixelFormat, out bool Alpha )
     {
-      uint Identifier = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+      uint Identifier = Utility.ReadUInt32( Reader, false );
       
       if( Identifier != 0x20534444 ) // DDS_MAGIC = (('D'  | 'D' << 8 | 'S' << 16 | ' ' << 24))
         throw new InvalidDataException();
       
-      uint dwSize = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwFlags = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwHeight = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwWidth = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwLinearSize = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwDepth = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwMipmapCount = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+      uint dwSize = Utility.ReadUInt32( Reader, false );
+      uint dwFlags = Utility.ReadUInt32( Reader, false );
+      uint dwHeight = Utility.ReadUInt32( Reader, false );
+      uint dwWidth = Utility.ReadUInt32( Reader, false );
+      uint dwLinearSize = Utility.ReadUInt32( Reader, false );
+      uint dwDepth = Utility.ReadUInt32( Reader, false );
+      uint dwMipmapCount = Utility.ReadUInt32( Reader, false );
       uint[] dwReserved1 = new uint[11];
       
       for( int dwReserved1_i = 0; dwReserved1_i < dwReserved1.Length; dwReserved1_i++ )
       {
-        dwReserved1[dwReserved1_i] = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+        dwReserved1[dwReserved1_i] = Utility.ReadUInt32( Reader, false );
       }
       
-      uint pf_dwSize = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      DDSPixelFormatFlags pf_dwFlags = (DDSPixelFormatFlags)Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      string pf_dwFourCC = Utility.ReadFourCC( Reader, LittleEndianBits: false );
-      uint pf_dwRGBBitCount = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint pf_dwRBitMask = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint pf_dwGBitMask = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint pf_dwBBitMask = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint pf_dwABitMask = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwCaps = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwCaps2 = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwCaps3 = Utility.ReadUInt32( Reader, LittleEndianBits: false );
-      uint dwCaps4 = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+      uint pf_dwSize = Utility.ReadUInt32( Reader, false );
+      DDSPixelFormatFlags pf_dwFlags = (DDSPixelFormatFlags)Utility.ReadUInt32( Reader, false );
+      string pf_dwFourCC = Utility.ReadFourCC( Reader, false );
+      uint pf_dwRGBBitCount = Utility.ReadUInt32( Reader, false );
+      uint pf_dwRBitMask = Utility.ReadUInt32( Reader, false );
+      uint pf_dwGBitMask = Utility.ReadUInt32( Reader, false );
+      uint pf_dwBBitMask = Utility.ReadUInt32( Reader, false );
+      uint pf_dwABitMask = Utility.ReadUInt32( Reader, false );
+      uint dwCaps = Utility.ReadUInt32( Reader, false );
+      uint dwCaps2 = Utility.ReadUInt32( Reader, false );
+      uint dwCaps3 = Utility.ReadUInt32( Reader, false );
+      uint dwCaps4 = Utility.ReadUInt32( Reader, false );
       
-      uint dwReserved2 = Utility.ReadUInt32( Reader, LittleEndianBits: false );
+      uint dwReserved2 = Utility.ReadUInt32( Reader, false );
       
       if( ( pf_dwFlags & DDSPixelFormatFlags.DDPF_FOURCC ) == 0 )
         throw new InvalidDataException();

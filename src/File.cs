@@ -1,4 +1,3 @@
-using Pure3D;
 using System.Windows.Forms;
 
 namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer

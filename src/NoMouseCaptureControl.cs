@@ -62,10 +62,14 @@ namespace DalnoZo
     }
 
 
+    // Mono's Control has none of .NET Framework's private state members: there the control keeps the base behaviour
+    static readonly bool HasStateMembers = typeof( Control ).GetMethod( "SetState2", BindingFlags.NonPublic | BindingFlags.Instance ) != null;
+
     public NoMouseCaptureControl() : base()
     {
       // Don't release the mouse when the button comes up
-      SetState2( STATE2_MAINTAINSOWNCAPTUREMODE, true );
+      if( HasStateMembers )
+        SetState2( STATE2_MAINTAINSOWNCAPTUREMODE, true );
     }
 
     public static IntPtr WindowFromPoint( int x, int y )
@@ -133,7 +137,7 @@ namespace DalnoZo
 
     protected override void WndProc( ref Message m )
     {
-      switch( m.Msg )
+      switch( HasStateMembers ? m.Msg : 0 )
       {
         case WM_LBUTTONUP:
           WmMouseUp( ref m, MouseButtons.Left, 1 );

@@ -717,20 +717,6 @@ namespace DalnoZo.Radical
                         return Length;
                     }
                 }
-                
-                public partial class Image2Data : NamedData
-                {
-                    public uint Unknown;
-                    public uint Width;
-                    public uint Height;
-                    [Name("Bits per pixel")]
-                    public uint Bpp;
-                    [Name("Palettised"), Data.Boolean]
-                    public uint Palettized;
-                    [Name("Has alpha"), Data.Boolean]
-                    public uint HasAlpha;
-                    public ImageData.Formats Format;
-                }
             }
         }
     }

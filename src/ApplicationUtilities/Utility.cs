@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using Pure3D;
+using static DalnoZo.Radical.Pure3D;
 
 using SharpDX.Direct3D9;
 

@@ -13,7 +13,6 @@ using System.Windows.Forms;
 namespace DalnoZo
 {
     using Radical;
-    using SceneExport;
 
     namespace Radical
     {

@@ -13,53 +13,6 @@ namespace DalnoZo.Radical
                 return FindStoreChunks2(Chunk, BeforeChunk);
             }
 
-            static IEnumerable<Chunk> FindStoreChunks2(Chunk Chunk, Chunk BeforeChunk)
-            {
-                foreach (var n in Chunk.Children)
-                {
-                    if (n == BeforeChunk) yield break;
-
-                    switch (n.Type)
-                    {
-                        case Chunk.Types.CompositeDrawable:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.CollisionObject:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.OldBillboardQuadGroup:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.Animation:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.OldFrameController:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.Mesh:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.Skeleton:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.PhysicsObject:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-
-                        case Chunk.Types.MultiController:
-                            foreach (var x in FindStoreChunks2(n, BeforeChunk)) yield return x;
-                            break;
-                    }
-                }
-            }
-
             public static IEnumerable<Chunk> FindAnimObjWrapperStoreChunks(Chunk Chunk, Chunk BeforeChunk)
             {
                 return FindAnimObjWrapperStoreChunks2(Chunk, BeforeChunk);

@@ -2,7 +2,6 @@ using System.IO;
 using DalnoZo;
 using System.Diagnostics;
 using System.Windows.Forms;
-using SharpDX.Direct3D9;
 using SharpDX;
 
 namespace DalnoZo.Radical
@@ -64,6 +63,7 @@ namespace DalnoZo.Radical
 					Stream = new CompressedStream(R, (int)length, CompressedBigEndian);
 					
 					R = new BinaryReader(Stream);
+					StartPosition = 0;
 					
 					FourCC = (uint)R.ReadUInt32();
 					
@@ -90,6 +90,7 @@ namespace DalnoZo.Radical
 					Stream = new CompressedStream(R, (int)length, CompressedBigEndian);
 					
 					R = new BinaryReader(Stream);
+					StartPosition = 0;
 					
 					FourCC = (uint)R.ReadUInt32();
 					

@@ -1,7 +1,6 @@
 using DalnoZo;
 using System.Windows.Forms;
 using System.Globalization;
-using SharpDX.Direct3D9;
 using SharpDX;
 
 namespace DalnoZo.Radical

@@ -474,7 +474,7 @@ namespace DalnoZo.Radical
                     }
                 }
 
-                public class InstStatEntityData : NamedData
+                public partial class InstStatEntityData : NamedData
                 {
                     public UInt32 Unknown;
                     [Name("Render order")]

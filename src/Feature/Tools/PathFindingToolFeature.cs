@@ -1,4 +1,4 @@
-using DalnoZo.Radical.SimpsonsHitAndRun.World;
+using static DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World;
 using SharpDX;
 
 using System;

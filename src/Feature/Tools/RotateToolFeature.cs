@@ -22,7 +22,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
             {
                 return;
             }
-            MainWindow.CursorOrMainCamera.Rotate(MathUtil.DegreesToRadians((Delta / 120f) * 5), MainWindow.CursorViewportCursorPosition.HasValue ? (MainWindow.CursorViewportCursorPosition.Value - new Size(MainWindow.CursorViewport.Rectangle.Width / 2, MainWindow.CursorViewport.Rectangle.Height / 2)) : Point.Empty);
+            MainWindow.CursorOrMainCamera.Rotate(MathUtil.DegreesToRadians((Delta / 120f) * 5), MainWindow.CursorViewportCursorPosition.HasValue ? (MainWindow.CursorViewportCursorPosition.Value - new Size(MainWindow.CursorViewport.Rectangle.Width / 2, MainWindow.CursorViewport.Rectangle.Height / 2)) : System.Drawing.Point.Empty);
             MainWindow.InvalidateOnScreen();
         }
     }

@@ -1,5 +1,3 @@
-using DalnoZo.Collections;
-using Pure3D;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +8,6 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using FileSystemInterface;
 
 namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 {

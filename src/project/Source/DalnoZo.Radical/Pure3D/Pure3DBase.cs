@@ -5,7 +5,6 @@ using System.Reflection;
 using DalnoZo;
 using System.Drawing;
 using System.Windows.Forms;
-using SharpDX.Direct3D9;
 using SharpDX;
 
 namespace DalnoZo.Radical
@@ -244,10 +243,7 @@ namespace DalnoZo.Radical
 				var imagedata = (Chunk.ImageData)imagechunk.Data2;
 				var imagedatachunk = FindChunk(imagechunk, Chunk.Types.ImageData);
 				var imagedatadata = (Chunk.ImageDataData)imagedatachunk.Data2;
-				using (var ms = new MemoryStream(imagedatadata.ImageData))
-				{
-					return Image.FromStream(ms);
-				}
+				return Image.FromStream(new MemoryStream(imagedatadata.ImageData)); // GDI+ keeps reading the stream while the image lives
 			}
 		}
 	}
