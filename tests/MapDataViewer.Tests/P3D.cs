@@ -7,7 +7,7 @@ namespace MapDataViewer.Tests
     /// <summary>
     /// Builds test files through the program's own Pure3D writer.
     /// </summary>
-    static class P3D
+    public static class P3D
     {
         public static Chunk Add(Chunk Parent, Chunk.Types Type, Chunk.Data Data)
         {

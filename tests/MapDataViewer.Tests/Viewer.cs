@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DalnoZo;
+using DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer;
+using Microsoft.Win32;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MapDataViewer.Tests
+{
+    /// <summary>
+    /// The program's window, started as Program.Main starts it, on one UI thread shared by all tests.
+    /// Each viewer has its own settings key, unless it is handed one (as a restart is).
+    /// </summary>
+    public sealed class Viewer : IDisposable
+    {
+        static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+
+        static Viewer()
+        {
+            var Thread = new Thread(() => { foreach (var Action in Work.GetConsumingEnumerable()) Action(); }) { IsBackground = true };
+            Thread.SetApartmentState(ApartmentState.STA);
+            Thread.Start();
+        }
+
+        /// <summary>Runs an action on the UI thread and hands back its failure.</summary>
+        public static void Run(Action Action)
+        {
+            Exception Failure = null;
+            using (var Done = new ManualResetEventSlim())
+            {
+                Work.Add(() => { try { Action(); } catch (Exception Exception) { Failure = Exception; } finally { Done.Set(); } });
+                Done.Wait();
+            }
+            if (Failure != null)
+                throw new TargetInvocationException(Failure.Message, Failure);
+        }
+
+        public readonly string SettingsKey;
+        public readonly MainWindow Window;
+
+        public Viewer(string[] Paths, string SettingsKey = null)
+        {
+            this.SettingsKey = SettingsKey ?? @"Software\DalnoZo\MapDataViewer.Tests\" + Guid.NewGuid().ToString("N");
+            Program.Settings = new RegistrySettings(this.SettingsKey);
+            if (Program.Renderer == null)
+                Program.Renderer = new Renderer();
+
+            Window = new MainWindow();
+            Program.MainWindows.Add(Window);
+            Window.CenterToScreen();
+            Window.Initialise(Paths);
+            Window.Show();
+            Pump();
+        }
+
+        public static string MapDirectory() => Path.Combine(Path.GetTempPath(), "MapDataViewer.Tests", Guid.NewGuid().ToString("N"));
+
+        public static void Pump()
+        {
+            for (int i = 0; i < 5; i++)
+                Application.DoEvents();
+        }
+
+        public T Get<T>(string Name) => (T)typeof(MainWindow).GetField(Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(Window);
+
+        public object Call(string Name, params object[] Arguments)
+        {
+            foreach (var Method in typeof(MainWindow).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Method.Name == Name && Method.GetParameters().Length == Arguments.Length)
+                    return Method.Invoke(Window, Arguments);
+            throw new MissingMethodException(Name);
+        }
+
+        public ToolStripMenuItem Item(string Name) => Get<ToolStripMenuItem>(Name);
+
+        public void Click(string Name)
+        {
+            Item(Name).PerformClick();
+            Pump();
+        }
+
+        public void Key(Keys Key)
+        {
+            Call("MainWindow_KeyDown", Window, new KeyEventArgs(Key));
+            Pump();
+        }
+
+        public TreeNodeCollection Files => Get<TreeView>("explorerThemedTreeView1").Nodes;
+
+        public void DeleteSettings() => Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+
+        public void Dispose()
+        {
+            Window.Close();
+            Pump();
+        }
+    }
+}
