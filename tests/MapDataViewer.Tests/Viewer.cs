@@ -41,11 +41,13 @@ namespace MapDataViewer.Tests
         }
 
         public readonly string SettingsKey;
+        readonly bool OwnsSettings;
         public readonly MainWindow Window;
 
         public Viewer(string[] Paths, string SettingsKey = null)
         {
-            this.SettingsKey = SettingsKey ?? @"Software\DalnoZo\MapDataViewer.Tests\" + Guid.NewGuid().ToString("N");
+            OwnsSettings = SettingsKey == null;
+            this.SettingsKey = SettingsKey ?? NewSettingsKey();
             Program.Settings = new RegistrySettings(this.SettingsKey);
             if (Program.Renderer == null)
                 Program.Renderer = new Renderer();
@@ -57,6 +59,8 @@ namespace MapDataViewer.Tests
             Window.Show();
             Pump();
         }
+
+        public static string NewSettingsKey() => @"Software\DalnoZo\MapDataViewer.Tests\" + Guid.NewGuid().ToString("N");
 
         public static string MapDirectory() => Path.Combine(Path.GetTempPath(), "MapDataViewer.Tests", Guid.NewGuid().ToString("N"));
 
@@ -96,8 +100,11 @@ namespace MapDataViewer.Tests
 
         public void Dispose()
         {
-            Window.Close();
+            if (!Window.IsDisposed)
+                Window.Close();
             Pump();
+            if (OwnsSettings)
+                DeleteSettings();
         }
     }
 }

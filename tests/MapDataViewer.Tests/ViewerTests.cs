@@ -26,10 +26,7 @@ namespace MapDataViewer.Tests
                 Assert.Equal(3, World.LoadedEntities.OfType<World.RoadEntity>().Count());
                 Assert.Equal(4, World.LoadedEntities.OfType<World.IntersectionEntity>().Count());
                 Assert.Contains(World.ActiveEntities, e => e is World.RoadEntity);
-                viewerDeleteSettings(Viewer);
             }
         });
-
-        static void viewerDeleteSettings(Viewer Viewer) => Viewer.DeleteSettings();
     }
 }
