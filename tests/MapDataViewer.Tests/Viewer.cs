@@ -94,6 +94,38 @@ namespace MapDataViewer.Tests
             Pump();
         }
 
+        /// <summary>A mouse event on the map, at a point of the render panel, through the handler the panel calls.</summary>
+        public void Mouse(string Handler, MouseButtons Button, int X, int Y, int Delta = 0)
+        {
+            Call(Handler, Window.renderPanel1, new MouseEventArgs(Button, 1, X, Y, Delta));
+            Pump();
+        }
+
+        public void Drag(MouseButtons Button, System.Drawing.Point From, System.Drawing.Point To)
+        {
+            Mouse("MainWindow_MouseMove", MouseButtons.None, From.X, From.Y);
+            Mouse("MainWindow_MouseDown", Button, From.X, From.Y);
+            Mouse("MainWindow_MouseMove", Button, (From.X + To.X) / 2, (From.Y + To.Y) / 2);
+            Mouse("MainWindow_MouseMove", Button, To.X, To.Y);
+        }
+
+        /// <summary>What Ctrl+C on the map copies.</summary>
+        public string CopiedText()
+        {
+            Clipboard.Clear();
+            Window.renderPanel1.Focus();
+            Key(Keys.C | Keys.Control);
+            return Clipboard.GetText();
+        }
+
+        /// <summary>Where a world point is on the render panel.</summary>
+        public System.Drawing.Point ToScreen(float X, float Z)
+        {
+            var Camera = Window.CursorOrMainCamera;
+            var Screen = SharpDX.Vector4.Transform(new SharpDX.Vector4(X, 0, Z, 1), Camera.WorldViewProjection);
+            return new System.Drawing.Point((int)Math.Round((Screen.X / Screen.W / 2 + 0.5f) * Camera.Size.Width), (int)Math.Round((-Screen.Y / Screen.W / 2 + 0.5f) * Camera.Size.Height));
+        }
+
         public TreeNodeCollection Files => Get<TreeView>("explorerThemedTreeView1").Nodes;
 
         public void DeleteSettings() => Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
