@@ -29,6 +29,18 @@ namespace MapDataViewer.Tests
         }
 
         [Fact]
+        public void FileOpenOpensSeveralFiles() => Viewer.Run(() =>
+        {
+            var Directory = Path.GetDirectoryName(Terra());
+            using (var Viewer = new Viewer(new string[0]))
+            {
+                AnswerFileDialog("\"" + Path.Combine(Directory, "zone2.p3d") + "\" \"" + Path.Combine(Directory, "zone1.p3d") + "\"");
+                Viewer.Click("openToolStripMenuItem");
+                Assert.Equal(new[] { "zone2.p3d+", "zone1.p3d+" }, FileNames(Viewer));
+            }
+        });
+
+        [Fact]
         public void DroppedFilesOpen() => Viewer.Run(() =>
         {
             var Terra = JobTests.Terra();
@@ -53,12 +65,12 @@ namespace MapDataViewer.Tests
             {
                 var World = Viewer.Window.World;
                 var Tree = Viewer.Get<TreeView>("explorerThemedTreeView1");
-                Assert.Equal(3, Count<World.RoadEntity>(World.ActiveEntities));
+                Assert.Equal(4, Count<World.RoadEntity>(World.ActiveEntities));
 
                 Viewer.Files[1].Checked = false;
                 Assert.Equal(0, Count<World.RoadEntity>(World.ActiveEntities));
                 Viewer.Call("explorerThemedTreeView1_NodeMouseDoubleClick", Tree, new TreeNodeMouseClickEventArgs(Viewer.Files[1], MouseButtons.Left, 2, 0, 0));
-                Assert.Equal(3, Count<World.RoadEntity>(World.ActiveEntities));
+                Assert.Equal(4, Count<World.RoadEntity>(World.ActiveEntities));
 
                 Tree.SelectedNode = Viewer.Files[1];
                 Clipboard.Clear();
@@ -88,7 +100,7 @@ namespace MapDataViewer.Tests
 
                 Viewer.Click("showAllFilesToolStripMenuItem");
                 Assert.Equal(new[] { "terra.p3d+", "zone1.p3d+" }, FileNames(Viewer));
-                Assert.Equal(3, Count<World.RoadEntity>(Viewer.Window.World.ActiveEntities));
+                Assert.Equal(4, Count<World.RoadEntity>(Viewer.Window.World.ActiveEntities));
 
                 var Before = Viewer.Window.World.LoadedEntities.Count;
                 Viewer.Key(Keys.R | Keys.Control);
@@ -166,7 +178,7 @@ namespace MapDataViewer.Tests
                 Assert.Empty(World.SpriteActiveEntities);
 
                 Viewer.Click("resetEntitiesToolStripMenuItem");
-                Assert.Equal(3, Count<World.RoadEntity>(World.ActiveEntities));
+                Assert.Equal(4, Count<World.RoadEntity>(World.ActiveEntities));
 
                 Viewer.Click("showFileNamesToolStripMenuItem");
                 Viewer.Click("showTreeNodeIndicesToolStripMenuItem");
@@ -176,7 +188,7 @@ namespace MapDataViewer.Tests
                 Viewer.Mouse("MainWindow_MouseMove", MouseButtons.None, 5, 5);
                 Viewer.Window.Present(new SharpDX.Rectangle(0, 0, 10, 10));
                 var Text = Viewer.CopiedText();
-                Assert.Contains("Loaded entities: 17", Text);
+                Assert.Contains("Loaded entities: 18", Text);
                 Assert.Contains("Active entities: " + World.ActiveEntities.Count, Text);
                 Assert.Contains("Sprite active entities: " + World.SpriteActiveEntities.Count, Text);
             }
@@ -294,6 +306,43 @@ namespace MapDataViewer.Tests
                 Assert.True(Viewer.Item("drawToolStripMenuItem3").Checked);
                 Assert.Equal(false, Program.Settings.GetBoolean("Draw", new[] { "View", "Entities", "Locators" }));
                 Assert.Null(Program.Settings.GetBoolean("Draw", new[] { "View", "Entities", "Paths" }));
+            }
+        });
+
+        /// <summary>Answers the next file dialog with a file name, as a user types it and presses the dialog's accept button.</summary>
+        static void AnswerFileDialog(string FileName)
+        {
+            var Timer = new Timer { Interval = 100 };
+            Timer.Tick += (sender, e) =>
+            {
+                var Dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (Dialog == null)
+                    return;
+                Timer.Dispose();
+                var Controls = Dialog.Controls.Cast<Control>().ToList();
+                for (int i = 0; i < Controls.Count; i++)
+                    Controls.AddRange(Controls[i].Controls.Cast<Control>());
+                Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = FileName;
+                Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            };
+            Timer.Start();
+        }
+
+        [Fact]
+        public void SaveImageWritesAPictureOfTheMap() => Viewer.Run(() =>
+        {
+            using (var Viewer = OpenMap())
+            {
+                var FileName = Path.Combine(Viewer.MapDirectory() + ".png");
+                AnswerFileDialog(FileName);
+                Viewer.Click("saveImageToolStripMenuItem");
+
+                using (var Image = new System.Drawing.Bitmap(FileName))
+                {
+                    Assert.Equal(Viewer.Window.renderPanel1.Size, Image.Size);
+                    var Clear = Viewer.Window.ActiveTheme.MainWindowClearColour;
+                    Assert.Equal(System.Drawing.Color.FromArgb(255, Clear.R, Clear.G, Clear.B), Image.GetPixel(1, 1));
+                }
             }
         });
 

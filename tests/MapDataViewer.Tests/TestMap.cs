@@ -10,7 +10,8 @@ namespace MapDataViewer.Tests
     /// <summary>
     /// A small map: a terra file with a tree split at X = 50 and a locator naming its zone, and the zone's roads, paths,
     /// fences, locators, trigger volumes, an intersect and a static phys object.
-    /// Roads: r1 from i1 (0,0,0) to i2 (100,0,0) in two segments, r2 from i2 to i3 (100,0,100), r3 from i4 (0,0,100) to i3.
+    /// Roads: r1 from i1 (0,0,0) to i2 (100,0,0) in two segments, r2 from i2 to i3 (100,0,100), r3 from i4 (0,0,100) to i3,
+    /// r4 from i2 back to i1 beside r1 (its centre line at Z = 6).
     /// </summary>
     public static class TestMap
     {
@@ -62,6 +63,7 @@ namespace MapDataViewer.Tests
             Road(Root, "r1", "i1", "i2", ("x50", Matrix.Translation(0, 0, -2)), ("x50", Matrix.Translation(50, 0, -2)));
             Road(Root, "r2", "i2", "i3", ("z100", Matrix.Translation(102, 0, 0)));
             Road(Root, "r3", "i4", "i3", ("x50", Matrix.Translation(0, 0, 98)), ("x50", Matrix.Translation(50, 0, 98)));
+            Road(Root, "r4", "i2", "i1", ("x50", Matrix.RotationY(MathUtil.Pi) * Matrix.Translation(100, 0, 8)), ("x50", Matrix.RotationY(MathUtil.Pi) * Matrix.Translation(50, 0, 8)));
 
             P3D.Add(Root, Types.Path, new PathData { Positions = new[] { new Vector3(10, 0, 10), new Vector3(20, 0, 10), new Vector3(20, 0, 20) } });
             P3D.Add(P3D.Add(Root, Types.Fence, new FenceData()), Types.Fence2, new Fence2Data { Start = new Vector3(10, 0, 30), End = new Vector3(40, 0, 30), Normal = new Vector3(0, 0, 1) });

@@ -23,7 +23,7 @@ namespace MapDataViewer.Tests
 
                 Viewer.Files[1].Checked = true;
                 Viewer.Pump();
-                Assert.Equal(3, World.LoadedEntities.OfType<World.RoadEntity>().Count());
+                Assert.Equal(4, World.LoadedEntities.OfType<World.RoadEntity>().Count());
                 Assert.Equal(4, World.LoadedEntities.OfType<World.IntersectionEntity>().Count());
                 Assert.Contains(World.ActiveEntities, e => e is World.RoadEntity);
             }
