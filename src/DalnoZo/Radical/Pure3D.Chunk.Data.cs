@@ -339,24 +339,9 @@ namespace DalnoZo.Radical
 				}
 			}
 
-			public class CollisionVectorData : Data
+			/// <summary>A vector of a collision volume: the same layout as a physics vector.</summary>
+			public class CollisionVectorData : PhysicsVectorData
 			{
-				public Vector3 Vector;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Vector = Utility.ReadVector3(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, Vector, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.Vector3;
-				}
 			}
 		}
 	}

@@ -39,15 +39,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
         public Renderer() {
             Direct3D = new Direct3D();
 
-            var PresentParameters = new PresentParameters() {
-                BackBufferWidth = 1,
-                BackBufferHeight = 1,
-                BackBufferFormat = Format.X8R8G8B8,
-                SwapEffect = SwapEffect.Discard,
-                DeviceWindowHandle = DeviceControl.Handle,
-                Windowed = true,
-                PresentationInterval = PresentInterval.Immediate
-            };
+            var PresentParameters = GetDevicePresentParameters();
 
             try {
                 Device = new Device(Direct3D, 0, DeviceType.Hardware, DeviceControl.Handle, CreateFlags.HardwareVertexProcessing | CreateFlags.FpuPreserve, PresentParameters);
@@ -82,6 +74,21 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
             });
 
             SetRenderStates();
+        }
+
+        /// <summary>
+        /// The device renders to swap chains: its own back buffer is 1x1.
+        /// </summary>
+        PresentParameters GetDevicePresentParameters() {
+            return new PresentParameters() {
+                BackBufferWidth = 1,
+                BackBufferHeight = 1,
+                BackBufferFormat = Format.X8R8G8B8,
+                SwapEffect = SwapEffect.Discard,
+                DeviceWindowHandle = DeviceControl.Handle,
+                Windowed = true,
+                PresentationInterval = PresentInterval.Immediate
+            };
         }
 
         void SetRenderStates() {
@@ -124,15 +131,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
                 Sprite.OnLostDevice();
                 Font.OnLostDevice();
 
-                Device.Reset(new PresentParameters() {
-                    BackBufferWidth = 1,
-                    BackBufferHeight = 1,
-                    BackBufferFormat = Format.X8R8G8B8,
-                    SwapEffect = SwapEffect.Discard,
-                    DeviceWindowHandle = DeviceControl.Handle,
-                    Windowed = true,
-                    PresentationInterval = PresentInterval.Immediate
-                });
+                Device.Reset(GetDevicePresentParameters());
 
                 Sprite.OnResetDevice();
                 Font.OnResetDevice();
