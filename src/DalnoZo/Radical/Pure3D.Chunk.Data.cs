@@ -164,31 +164,17 @@ namespace DalnoZo.Radical
 				}
 			}
 
-			public class BBoxData : Data
+			// These are read and written field by field, in declaration order, by ReflectionData.
+
+			public class BBoxData : ReflectionData
 			{
 				public Vector3 Low;
 				public Vector3 High;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Low = Utility.ReadVector3(Reader, BigEndian);
-					High = Utility.ReadVector3(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, Low, BigEndian);
-					Utility.Write(Writer, High, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.Vector3 * 2;
-				}
 			}
 
-			public class CollisionObjectData : NamedData
+			public class CollisionObjectData : ReflectionData, INamedData
 			{
+				public string Name;
 				public uint Version;
 				[Name("Material name")]
 				public string MaterialName;
@@ -196,32 +182,9 @@ namespace DalnoZo.Radical
 				public uint NumSubObjects;
 				[Name("Number of owners")]
 				public uint NumOwners;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					base.Read(Reader, Length, BigEndian);
-					Version = Utility.ReadUInt32(Reader, BigEndian);
-					MaterialName = ReadString(Reader);
-					NumSubObjects = Utility.ReadUInt32(Reader, BigEndian);
-					NumOwners = Utility.ReadUInt32(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					base.Write(Writer, BigEndian);
-					Utility.Write(Writer, Version, BigEndian);
-					Pure3D.Write(Writer, MaterialName);
-					Utility.Write(Writer, NumSubObjects, BigEndian);
-					Utility.Write(Writer, NumOwners, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return base.GetLength() + SizeOf.Version + Pure3D.GetLength(MaterialName) + SizeOf.UInt32 * 2;
-				}
 			}
 
-			public class CollisionVolumeData : Data
+			public class CollisionVolumeData : ReflectionData
 			{
 				[Name("Object reference index")]
 				public uint ObjectReferenceIndex;
@@ -229,114 +192,31 @@ namespace DalnoZo.Radical
 				public int OwnerIndex;
 				[Name("Number of sub-volumes")]
 				public uint NumSubVolumes;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					ObjectReferenceIndex = Utility.ReadUInt32(Reader, BigEndian);
-					OwnerIndex = Utility.ReadInt32(Reader, BigEndian);
-					NumSubVolumes = Utility.ReadUInt32(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, ObjectReferenceIndex, BigEndian);
-					Utility.Write(Writer, OwnerIndex, BigEndian);
-					Utility.Write(Writer, NumSubVolumes, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.UInt32 * 3;
-				}
 			}
 
-			public class CollisionSphereData : Data
+			public class CollisionSphereData : ReflectionData
 			{
 				public float Radius;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Radius = Utility.ReadSingle(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, Radius, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.Single;
-				}
 			}
 
-			public class CollisionCylinderData : Data
+			public class CollisionCylinderData : ReflectionData
 			{
 				public float Radius;
 				[Name("Half length")]
 				public float HalfLength;
 				[Name("Flat end"), Data.Boolean]
 				public ushort FlatEnd;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Radius = Utility.ReadSingle(Reader, BigEndian);
-					HalfLength = Utility.ReadSingle(Reader, BigEndian);
-					FlatEnd = Utility.ReadUInt16(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, Radius, BigEndian);
-					Utility.Write(Writer, HalfLength, BigEndian);
-					Utility.Write(Writer, FlatEnd, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.Single * 2 + sizeof(ushort);
-				}
 			}
 
-			public class CollisionOBBData : Data
+			public class CollisionOBBData : ReflectionData
 			{
 				[Name("Half extents")]
 				public Vector3 HalfExtents;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					HalfExtents = Utility.ReadVector3(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, HalfExtents, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.Vector3;
-				}
 			}
 
-			public class CollisionAABBData : Data
+			public class CollisionAABBData : ReflectionData
 			{
 				public uint Unused;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Unused = Utility.ReadUInt32(Reader, BigEndian);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Utility.Write(Writer, Unused, BigEndian);
-				}
-
-				public override long GetLength()
-				{
-					return SizeOf.UInt32;
-				}
 			}
 
 			/// <summary>A vector of a collision volume: the same layout as a physics vector.</summary>
