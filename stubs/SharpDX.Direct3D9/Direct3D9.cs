@@ -58,24 +58,24 @@ namespace SharpDX.Direct3D9
         public FontQuality Quality;
     }
 
-    /// <summary>Unmanaged bytes owned by a resource.</summary>
+    /// <summary>Bytes owned by a resource, zeroed and pinned while it lives.</summary>
     public abstract class Resource : IDisposable
     {
+        GCHandle Handle;
         protected IntPtr Bytes;
         protected int ByteCount;
 
         protected Resource(int ByteCount)
         {
             this.ByteCount = ByteCount;
-            Bytes = Marshal.AllocHGlobal(Math.Max(ByteCount, 1));
-            for (var i = 0; i < ByteCount; i++)
-                Marshal.WriteByte(Bytes, i, 0);
+            Handle = GCHandle.Alloc(new byte[Math.Max(ByteCount, 1)], GCHandleType.Pinned);
+            Bytes = Handle.AddrOfPinnedObject();
         }
 
         public void Dispose()
         {
-            if (Bytes != IntPtr.Zero)
-                Marshal.FreeHGlobal(Bytes);
+            if (Handle.IsAllocated)
+                Handle.Free();
             Bytes = IntPtr.Zero;
         }
     }
@@ -97,9 +97,13 @@ namespace SharpDX.Direct3D9
         internal void Fill(RawRectangle Area, RawColorBGRA Colour)
         {
             var Pixel = Colour.B | Colour.G << 8 | Colour.R << 16 | Colour.A << 24;
-            for (var y = Math.Max(Area.Top, 0); y < Math.Min(Area.Bottom, Description.Height); y++)
-                for (var x = Math.Max(Area.Left, 0); x < Math.Min(Area.Right, Description.Width); x++)
-                    Marshal.WriteInt32(Bytes, (y * Description.Width + x) * 4, Pixel);
+            unsafe
+            {
+                var Pixels = (int*)Bytes;
+                for (var y = Math.Max(Area.Top, 0); y < Math.Min(Area.Bottom, Description.Height); y++)
+                    for (var x = Math.Max(Area.Left, 0); x < Math.Min(Area.Right, Description.Width); x++)
+                        Pixels[y * Description.Width + x] = Pixel;
+            }
         }
     }
 

@@ -41,8 +41,6 @@ namespace DalnoZo.Radical
 			public static explicit operator Chunk<T>(Chunk Chunk) => Chunk == null ? null : new Chunk<T>(Chunk);
 
 			public static implicit operator Chunk(Chunk<T> Chunk) => Chunk?.Chunk2;
-
-			public override string ToString() => Chunk2.ToString();
 		}
 
 		public static partial class References
