@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using SharpDX;
@@ -10,10 +11,22 @@ namespace DalnoZo.Radical
 		public partial class Chunk
 		{
 			/// <summary>
+			/// The data class of each chunk type met so far (null where there is none): looked up once, not for every chunk read.
+			/// </summary>
+			static readonly ConcurrentDictionary<Types, System.Type> DataTypes = new ConcurrentDictionary<Types, System.Type>();
+
+			/// <summary>
 			/// Makes the data of a chunk type: the nested XData class of Chunk, Chunk.TheSimpsonsHitAndRun or Chunk.TheSimpsonsRoadRage
 			/// for the type X, or UnknownData, which keeps the bytes, for any other type.
 			/// </summary>
 			public static Data CreateData(Types Type)
+			{
+				System.Type DataType = DataTypes.GetOrAdd(Type, FindDataType);
+
+				return DataType == null ? new UnknownData() : (Data)Activator.CreateInstance(DataType);
+			}
+
+			static System.Type FindDataType(Types Type)
 			{
 				string Name = GetTypeName(Type) + "Data";
 
@@ -22,10 +35,10 @@ namespace DalnoZo.Radical
 					System.Type DataType = Owner.GetNestedType(Name);
 
 					if (DataType != null && !DataType.IsAbstract && typeof(Data).IsAssignableFrom(DataType))
-						return (Data)Activator.CreateInstance(DataType);
+						return DataType;
 				}
 
-				return new UnknownData();
+				return null;
 			}
 
 			/// <summary>
