@@ -866,9 +866,27 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 					BoundingBox = BoundingBox.Merge(BoundingBox, SegmentEntities[i].BoundingBox);
 				}
 
-				SortSegments();
+				try
+				{
+					SortSegments();
+				}
+				catch
+				{
+					OnRemove();
+					throw;
+				}
 
 				AddToIntersections();
+			}
+
+			public override void OnRemove()
+			{
+				base.OnRemove();
+
+				foreach(World.RoadEntity.SegmentEntity SegmentEntity in SegmentEntities)
+				{
+					SegmentEntity.OnRemove();
+				}
 			}
 
 			private static bool IsWithinTolerance(Vector3 Position1, Vector3 Position2)
@@ -1738,6 +1756,16 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 				SegmentEntity.OnAdd();
 			}
 
+			public override void OnRemove()
+			{
+				base.OnRemove();
+
+				foreach(World.PathEntity.SegmentEntity SegmentEntity in SegmentEntities)
+				{
+					SegmentEntity.OnRemove();
+				}
+			}
+
 			private readonly BoundingSphere BoundingSphere;
 			private readonly BoundingBox BoundingBox;
 
@@ -2518,7 +2546,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 			}
 
-			public void OnRemove()
+			public virtual void OnRemove()
 			{
 				if(Node == null)
 				{

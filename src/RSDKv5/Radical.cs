@@ -658,7 +658,7 @@ namespace DalnoZo
                                 if (Length >= 9u)
                                 {
                                     JumpCut = Utility.ReadUInt32(Reader, BigEndian);
-                                    Flags2 = (Flags4)Utility.ReadUInt32(Reader, BigEndian);
+                                    Flags2 = (Length < 10u ? 0 : (Flags4)Utility.ReadUInt32(Reader, BigEndian));
                                 }
                                 else
                                 {

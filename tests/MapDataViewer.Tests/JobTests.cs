@@ -81,6 +81,7 @@ namespace MapDataViewer.Tests
                 Assert.Equal(new[] { "terra.p3d+" }, FileNames(Viewer));
                 Assert.Equal(0, Count<World.RoadEntity>(World.LoadedEntities));
                 Assert.NotNull(World.TreeEntity2);
+                Assert.All(World.TreeEntity2.Nodes, n => Assert.Empty(n.RoadSegmentEntities.Concat<World.Entity>(n.PathSegmentEntities)));
 
                 Tree.SelectedNode = Viewer.Files[0];
                 Viewer.Call("explorerThemedTreeView1_KeyDown", Tree, new KeyEventArgs(Keys.Delete));
@@ -112,9 +113,19 @@ namespace MapDataViewer.Tests
                 Assert.False(Viewer.Window.HasWorld);
                 Assert.False(Viewer.Item("unloadToolStripMenuItem").Enabled);
 
-                Viewer.Window.Initialise(new[] { Terra() });
+                var Terra = JobTests.Terra();
+                Viewer.Window.Initialise(new[] { Terra });
                 Viewer.Click("unloadToolStripMenuItem");
                 Assert.False(Viewer.Window.HasWorld);
+
+                // Zone files alone: a reload keeps one entry each, so a removed file stays removed.
+                Viewer.Window.Initialise(new[] { "zone1.p3d", "zone2.p3d" }.Select(f => Path.Combine(Path.GetDirectoryName(Terra), f)).ToArray());
+                Viewer.Key(Keys.R | Keys.Control);
+                var Tree = Viewer.Get<TreeView>("explorerThemedTreeView1");
+                Tree.SelectedNode = Viewer.Files[1];
+                Viewer.Call("explorerThemedTreeView1_KeyDown", Tree, new KeyEventArgs(Keys.Delete));
+                Viewer.Key(Keys.R | Keys.Control);
+                Assert.Equal(new[] { "zone1.p3d+" }, FileNames(Viewer));
             }
         });
 

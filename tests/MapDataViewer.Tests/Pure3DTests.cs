@@ -90,6 +90,22 @@ namespace MapDataViewer.Tests
         }
 
         [Fact]
+        public void CameraLocatorOfNineWordsReadsNoFurther()
+        {
+            var Stream = new MemoryStream();
+            var Writer = new BinaryWriter(Stream);
+            for (int i = 0; i < 10; i++)
+                Writer.Write(i + 1);
+
+            var Camera = new LocatorData.Type12Data();
+            Stream.Position = 0;
+            Camera.Read(new BinaryReader(Stream), 9, false);
+            Assert.Equal(36, Stream.Position);
+            Assert.Equal(9u, Camera.JumpCut);
+            Assert.Equal((LocatorData.Type12Data.Flags4)0, Camera.Flags2);
+        }
+
+        [Fact]
         public void BigEndianDataReads()
         {
             var Stream = new MemoryStream();

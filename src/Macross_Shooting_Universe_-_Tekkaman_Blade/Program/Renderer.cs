@@ -175,6 +175,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
             }
 
             internal void Release() {
+                BackBuffer?.Dispose();
                 BackBuffer = null;
                 SwapChain2?.Dispose();
                 SwapChain2 = null;

@@ -967,8 +967,10 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void Reload()
 		{
+			List<File> Files = new List<File>(LoadedFiles);
+			LoadedFiles.Clear();
 			LoadedFilesByName.Clear();
-			LoadFiles(LoadedFiles, Reset: false, ForceUnload: true);
+			LoadFiles(Files, Reset: false, ForceUnload: true);
 		}
 
 		public void ToggleFullScreen()
