@@ -122,27 +122,6 @@ namespace DalnoZo.Radical
 				}
 			}
 
-			public partial class DataData
-			{
-				[Data.Data]
-				public byte[] Data;
-
-				public override void Read(BinaryReader Reader, long Length, bool BigEndian)
-				{
-					Data = Reader.ReadBytes((int)Length);
-				}
-
-				public override void Write(BinaryWriter Writer, bool BigEndian)
-				{
-					Writer.Write(Data);
-				}
-
-				public override long GetLength()
-				{
-					return Data.Length;
-				}
-			}
-
 			public class ChannelData : Data
 			{
 				public uint Version;

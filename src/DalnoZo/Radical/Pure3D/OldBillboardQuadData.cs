@@ -1,5 +1,5 @@
+using SharpDX;
 using System.IO;
-using DalnoZo;
 
 namespace DalnoZo.Radical
 {
@@ -7,45 +7,48 @@ namespace DalnoZo.Radical
     {
         public partial class Chunk
         {
-            /// <summary>
-            /// Chunk.
-            /// </summary>
-            public partial class OldBillboardQuadData : Chunk.NamedData
+            public partial class OldBillboardQuadData : NamedData
             {
-                public override void Write(BinaryWriter Writer, bool BigEndian)
-                {
-                    Utility.Write(Writer, Version, BigEndian);
-                    base.Write(Writer, BigEndian);
-                    Utility.WriteFourCC(Writer, BillboardMode, BigEndian);
-                    Utility.Write(Writer, Translation, BigEndian);
-                    Pure3D.Write(Writer, Colour, BigEndian);
-                    Utility.Write(Writer, Uv0, BigEndian);
-                    Utility.Write(Writer, Uv1, BigEndian);
-                    Utility.Write(Writer, Uv2, BigEndian);
-                    Utility.Write(Writer, Uv3, BigEndian);
-                    Utility.Write(Writer, Width, BigEndian);
-                    Utility.Write(Writer, Height, BigEndian);
-                    Utility.Write(Writer, Distance, BigEndian);
-                    Utility.Write(Writer, UVOffset, BigEndian);
-                }
+                public uint Version;
 
-                public override long GetLength()
+                [Data.Name("Billboard mode")]
+                [Data.FourCC]
+                public string BillboardMode;
+                public Vector3 Translation;
+                public Color Colour;
+                [Data.Name("UV 1")]
+                public Vector2 Uv0;
+                [Data.Name("UV 2")]
+                public Vector2 Uv1;
+                [Data.Name("UV 3")]
+                public Vector2 Uv2;
+                [Data.Name("UV 4")]
+                public Vector2 Uv3;
+                public float Width;
+                public float Height;
+                public float Distance;
+                [Data.Name("UV offset")]
+                public Vector2 UVOffset;
+
+                public override void Read(BinaryReader Reader, long Length, bool BigEndian)
                 {
-                    long Length = 0;
-                    Length += Pure3D.SizeOf.Version;
-                    Length += base.GetLength();
-                    Length += Pure3D.SizeOf.FourCC;
-                    Length += Pure3D.SizeOf.Vector3;
-                    Length += Pure3D.SizeOf.Color;
-                    Length += Pure3D.SizeOf.Vector2;
-                    Length += Pure3D.SizeOf.Vector2;
-                    Length += Pure3D.SizeOf.Vector2;
-                    Length += Pure3D.SizeOf.Vector2;
-                    Length += Pure3D.SizeOf.Single;
-                    Length += Pure3D.SizeOf.Single;
-                    Length += Pure3D.SizeOf.Single;
-                    Length += Pure3D.SizeOf.Vector2;
-                    return Length;
+                    this.Version = DalnoZo.Utility.ReadUInt32(Reader, BigEndian);
+
+                    // Note: Name is first, but after version
+                    base.Read(Reader, Length, BigEndian);
+
+                    this.BillboardMode = DalnoZo.Utility.ReadFourCC(Reader, BigEndian);
+
+                    this.Translation = DalnoZo.Utility.ReadVector3(Reader, BigEndian);
+                    this.Colour = ReadColour(Reader, BigEndian);
+                    this.Uv0 = DalnoZo.Utility.ReadVector2(Reader, BigEndian);
+                    this.Uv1 = DalnoZo.Utility.ReadVector2(Reader, BigEndian);
+                    this.Uv2 = DalnoZo.Utility.ReadVector2(Reader, BigEndian);
+                    this.Uv3 = DalnoZo.Utility.ReadVector2(Reader, BigEndian);
+                    this.Width = DalnoZo.Utility.ReadSingle(Reader, BigEndian);
+                    this.Height = DalnoZo.Utility.ReadSingle(Reader, BigEndian);
+                    this.Distance = DalnoZo.Utility.ReadSingle(Reader, BigEndian);
+                    this.UVOffset = DalnoZo.Utility.ReadVector2(Reader, BigEndian);
                 }
             }
         }
