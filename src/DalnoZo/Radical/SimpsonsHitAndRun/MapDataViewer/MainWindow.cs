@@ -19,7 +19,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 			public void Set(ToolStripMenuItem Item)
 			{
-				if ((object)this.Item == Item)
+				if (this.Item == Item)
 				{
 					return;
 				}
@@ -51,19 +51,19 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 					StringBuilder.AppendLine("Loaded entities: " + MainWindow.World.LoadedEntities.Count);
 					StringBuilder.AppendLine("Active entities: " + MainWindow.World.ActiveEntities.Count);
 				}
-				long num = 0L;
-				long num2 = 0L;
+				long OnScreenEntities = 0L;
+				long SpriteOnScreenEntities = 0L;
 				foreach (WorldViewport activeWorldViewport in MainWindow.ActiveWorldViewports)
 				{
-					num += activeWorldViewport.WorldView.OnScreenEntities.Count;
-					num2 += activeWorldViewport.WorldView.SpriteOnScreenEntities.Count;
+					OnScreenEntities += activeWorldViewport.WorldView.OnScreenEntities.Count;
+					SpriteOnScreenEntities += activeWorldViewport.WorldView.SpriteOnScreenEntities.Count;
 				}
-				StringBuilder.AppendLine("On screen entities: " + num);
+				StringBuilder.AppendLine("On screen entities: " + OnScreenEntities);
 				if (MainWindow.HasWorld)
 				{
 					StringBuilder.AppendLine("Sprite active entities: " + MainWindow.World.SpriteActiveEntities.Count);
 				}
-				StringBuilder.AppendLine("Sprite on screen entities: " + num2);
+				StringBuilder.AppendLine("Sprite on screen entities: " + SpriteOnScreenEntities);
 				if (MainWindow.HasWorld)
 				{
 					StringBuilder.AppendLine("Entities drawn: " + MainWindow.World.EntitiesDrawn);
@@ -195,7 +195,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private readonly List<ToolStripMenuItem> ViewEntitySettingItems = new List<ToolStripMenuItem>();
 
-		private int UpdateLock2;
+		private int SettingsUpdateLock;
 
 		private readonly List<ToolStripMenuItem> AntialiasingItems = new List<ToolStripMenuItem>();
 
@@ -358,8 +358,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			AddTool(new PanTool(this));
 			AddTool(new PositionMeasureTool(this));
 			AddTool(new MeasureRoadsTool(this));
-			var array = DefaultThemes.CreateThemes();
-			foreach (Theme Theme in array)
+			foreach (Theme Theme in DefaultThemes.CreateThemes())
 			{
 				AddTheme(Theme);
 			}
@@ -428,7 +427,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void SetTool(Tool Tool)
 		{
-			if ((object)ActiveTool == Tool)
+			if (ActiveTool == Tool)
 			{
 				return;
 			}
@@ -457,7 +456,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void SetTheme(Theme Theme)
 		{
-			if ((object)ActiveTheme == Theme)
+			if (ActiveTheme == Theme)
 			{
 				return;
 			}
@@ -532,23 +531,23 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 				return false;
 			}
-			if (((object)Entity is World.FenceEntity) && !drawToolStripMenuItem.Checked)
+			if ((Entity is World.FenceEntity) && !drawToolStripMenuItem.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.IntersectionEntity) && !drawToolStripMenuItem1.Checked)
+			if ((Entity is World.IntersectionEntity) && !drawToolStripMenuItem1.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.RoadEntity) && !drawToolStripMenuItem2.Checked)
+			if ((Entity is World.RoadEntity) && !drawToolStripMenuItem2.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.PathEntity) && !drawToolStripMenuItem3.Checked)
+			if ((Entity is World.PathEntity) && !drawToolStripMenuItem3.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.LocatorEntity) && !drawToolStripMenuItem4.Checked)
+			if ((Entity is World.LocatorEntity) && !drawToolStripMenuItem4.Checked)
 			{
 				return false;
 			}
@@ -566,7 +565,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 					return false;
 				}
 			}
-			if (((object)Entity is World.IntersectEntity) && !(drawToolStripMenuItem7.Checked || drawBoundsToolStripMenuItem1.Checked))
+			if ((Entity is World.IntersectEntity) && !(drawToolStripMenuItem7.Checked || drawBoundsToolStripMenuItem1.Checked))
 			{
 				return false;
 			}
@@ -579,23 +578,23 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 				return false;
 			}
-			if (((object)Entity is World.FenceEntity) && !showChunkIndicesToolStripMenuItem.Checked)
+			if ((Entity is World.FenceEntity) && !showChunkIndicesToolStripMenuItem.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.IntersectionEntity) && !showNamesToolStripMenuItem.Checked)
+			if ((Entity is World.IntersectionEntity) && !showNamesToolStripMenuItem.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.RoadEntity) && !showNamesToolStripMenuItem1.Checked)
+			if ((Entity is World.RoadEntity) && !showNamesToolStripMenuItem1.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.PathEntity) && !showNamesAndPointIndicesToolStripMenuItem.Checked)
+			if ((Entity is World.PathEntity) && !showNamesAndPointIndicesToolStripMenuItem.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.LocatorEntity) && !showNamesToolStripMenuItem2.Checked)
+			if ((Entity is World.LocatorEntity) && !showNamesToolStripMenuItem2.Checked)
 			{
 				return false;
 			}
@@ -613,11 +612,11 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 					return false;
 				}
 			}
-			if (((object)Entity is World.IntersectEntity) && !showChunkIndicesToolStripMenuItem1.Checked)
+			if ((Entity is World.IntersectEntity) && !showChunkIndicesToolStripMenuItem1.Checked)
 			{
 				return false;
 			}
-			if (((object)Entity is World.TreeEntity) && !showNodeIndicesToolStripMenuItem.Checked)
+			if ((Entity is World.TreeEntity) && !showNodeIndicesToolStripMenuItem.Checked)
 			{
 				return false;
 			}
@@ -668,12 +667,11 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void UpdateHasWorld()
 		{
-			bool flag = HasWorld;
-			unloadToolStripMenuItem.Enabled = flag;
-			reloadToolStripMenuItem.Enabled = flag;
-			showAllFilesToolStripMenuItem.Enabled = flag;
-			hideAllFilesToolStripMenuItem.Enabled = flag;
-			resetViewportToolStripMenuItem.Enabled = flag;
+			unloadToolStripMenuItem.Enabled = HasWorld;
+			reloadToolStripMenuItem.Enabled = HasWorld;
+			showAllFilesToolStripMenuItem.Enabled = HasWorld;
+			hideAllFilesToolStripMenuItem.Enabled = HasWorld;
+			resetViewportToolStripMenuItem.Enabled = HasWorld;
 			UpdateTreeDepthEnabled();
 		}
 
@@ -757,11 +755,10 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 						{
 							continue;
 						}
-						string fileName = item.FileName;
-						string text = Path.Combine(directoryName, fileName);
-						if (System.IO.File.Exists(text) && !ZoneFilesByPath.ContainsKey(text))
+						string ZonePath = Path.Combine(directoryName, item.FileName);
+						if (System.IO.File.Exists(ZonePath) && !ZoneFilesByPath.ContainsKey(ZonePath))
 						{
-							File file = new File(text, false);
+							File file = new File(ZonePath, false);
 							ZoneFiles.Add(file);
 							ZoneFilesByPath.Add(file.Path, file);
 						}
@@ -773,8 +770,8 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 		private void LoadFiles(IList<File> Files, bool Reset, bool ForceUnload)
 		{
 			File terraFile = null;
-			List<File> list = new List<File>();
-			Dictionary<string, File> dictionary = new Dictionary<string, File>(StringComparer.OrdinalIgnoreCase);
+			List<File> ZoneFiles = new List<File>();
+			Dictionary<string, File> FilesByPath = new Dictionary<string, File>(StringComparer.OrdinalIgnoreCase);
 			foreach (File File in Files)
 			{
 				File.Load();
@@ -786,26 +783,26 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 						continue;
 					}
 					terraFile = File;
-					dictionary.Add(File.Path, File);
-					AddTerraZones(terraFile, list, dictionary);
+					FilesByPath.Add(File.Path, File);
+					AddTerraZones(terraFile, ZoneFiles, FilesByPath);
 					continue;
 				}
-				if (dictionary.TryGetValue(File.Path, out var value))
+				if (FilesByPath.TryGetValue(File.Path, out var ListedFile))
 				{
-					if (File.Visible && !value.Visible)
+					if (File.Visible && !ListedFile.Visible)
 					{
-						value.Visible = true;
-						value.Load();
+						ListedFile.Visible = true;
+						ListedFile.Load();
 					}
 					continue;
 				}
-				if (LoadedFilesByName.TryGetValue(File.Path, out var value2))
+				if (LoadedFilesByName.TryGetValue(File.Path, out var LoadedFile))
 				{
-					SetFileVisible(value2, Visible: true);
+					SetFileVisible(LoadedFile, Visible: true);
 					UpdateLock++;
 					try
 					{
-						value2.Node.Checked = true;
+						LoadedFile.Node.Checked = true;
 						continue;
 					}
 					finally
@@ -813,10 +810,10 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 						UpdateLock--;
 					}
 				}
-				list.Add(File);
-				dictionary.Add(File.Path, File);
+				ZoneFiles.Add(File);
+				FilesByPath.Add(File.Path, File);
 			}
-			LoadFiles(terraFile, list, Reset, ForceUnload);
+			LoadFiles(terraFile, ZoneFiles, Reset, ForceUnload);
 			if (terraFile != null)
 			{
 				LoadedFiles.Clear();
@@ -824,21 +821,21 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 				LoadedFiles.Add(terraFile);
 				LoadedFilesByName.Add(terraFile.Path, terraFile);
 			}
-			LoadedFiles.AddRange(list);
-			foreach (File item in list)
+			LoadedFiles.AddRange(ZoneFiles);
+			foreach (File ZoneFile in ZoneFiles)
 			{
-				LoadedFilesByName.Add(item.Path, item);
+				LoadedFilesByName.Add(ZoneFile.Path, ZoneFile);
 			}
 		}
 
 		private void LoadFiles(IList<string> Paths, bool Reset, bool ForceUnload = false)
 		{
-			List<File> list = new List<File>();
+			List<File> Files = new List<File>();
 			foreach (string Path in Paths)
 			{
-				list.Add(new File(System.IO.Path.GetFullPath(Path), true));
+				Files.Add(new File(System.IO.Path.GetFullPath(Path), true));
 			}
-			LoadFiles(list, Reset, ForceUnload);
+			LoadFiles(Files, Reset, ForceUnload);
 		}
 
 		private void LoadFiles(IList<string> Paths, bool ForceUnload = false)
@@ -1018,9 +1015,9 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 				renderPanel1.Capture = false;
 				e.SuppressKeyPress = true;
 			}
-			else if ((int)e.KeyCode >= 49 && (int)e.KeyCode <= 57 && (int)e.KeyCode - 49 < Tools.Count)
+			else if (e.KeyCode >= Keys.D1 && e.KeyCode <= Keys.D9 && e.KeyCode - Keys.D1 < Tools.Count)
 			{
-				SetTool(Tools[(int)e.KeyCode - 49]);
+				SetTool(Tools[e.KeyCode - Keys.D1]);
 				e.SuppressKeyPress = true;
 			}
 			else if (e.KeyCode == Keys.Menu && autohideMenuToolStripMenuItem.Checked)
@@ -1117,10 +1114,9 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private static string GetSettingPathName(string[] Path, out string[] SubKey)
 		{
-			SubKey = new string[Path.Length - 1L];
-			Array.Copy(Path, 0L, SubKey, 0L, Path.Length - 1);
-			string result = Path[Path.Length - 1];
-			return result;
+			SubKey = new string[Path.Length - 1];
+			Array.Copy(Path, 0, SubKey, 0, Path.Length - 1);
+			return Path[Path.Length - 1];
 		}
 
 		private void AddSettingItem(ToolStripMenuItem Item, string[] Path)
@@ -1128,7 +1124,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			string Name = GetSettingPathName(Path, out var SubKey);
 			Item.CheckedChanged += delegate
 			{
-				if (UpdateLock2 <= 0 && !(ActiveTool is MeasureRoadsTool))
+				if (SettingsUpdateLock <= 0 && !(ActiveTool is MeasureRoadsTool))
 				{
 					Program.Settings.Set(Name, Item.Checked, SubKey);
 				}
@@ -1138,14 +1134,14 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			bool? boolean = Program.Settings.GetBoolean(Name, SubKey);
 			if (boolean.HasValue)
 			{
-				UpdateLock2++;
+				SettingsUpdateLock++;
 				try
 				{
 					Item.Checked = boolean.Value;
 				}
 				finally
 				{
-					UpdateLock2--;
+					SettingsUpdateLock--;
 				}
 			}
 		}
@@ -1156,11 +1152,11 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 				ViewEntitySettingItems.Add(Item);
 			}
-			string[] array = new string[2 + Path.Length];
-			array[0] = "View";
-			array[1] = "Entities";
-			Array.Copy(Path, 0L, array, 2L, Path.Length);
-			AddSettingItem(Item, array);
+			string[] SettingPath = new string[2 + Path.Length];
+			SettingPath[0] = "View";
+			SettingPath[1] = "Entities";
+			Array.Copy(Path, 0, SettingPath, 2, Path.Length);
+			AddSettingItem(Item, SettingPath);
 		}
 
 		private void AddSettingItems()
@@ -1290,10 +1286,10 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 				if (integer != (int)SharpDX.Direct3D9.MultisampleType.None)
 				{
-					int num = Program.Renderer.MultiSampleTypes.IndexOf((SharpDX.Direct3D9.MultisampleType)integer.Value);
-					if (num != -1)
+					int Index = Program.Renderer.MultiSampleTypes.IndexOf((SharpDX.Direct3D9.MultisampleType)integer.Value);
+					if (Index != -1)
 					{
-						AntialiasingItems[num].PerformClick();
+						AntialiasingItems[Index].PerformClick();
 					}
 				}
 				else
@@ -1383,9 +1379,9 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void MainWindow_DragEnter(object sender, DragEventArgs e)
 		{
-			string[] array = (string[])e.Data.GetData(DataFormats.FileDrop);
+			string[] Paths = (string[])e.Data.GetData(DataFormats.FileDrop);
 			Point point = new Point(e.X, e.Y);
-			if (array != null && array.Length >= 1)
+			if (Paths != null && Paths.Length >= 1)
 			{
 				e.Effect = DragDropEffects.Copy;
 				DropTargetHelper?.DragEnter(base.Handle, (System.Runtime.InteropServices.ComTypes.IDataObject)e.Data, ref point, e.Effect);
@@ -1406,7 +1402,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			DropTargetHelper?.DragOver(ref point, e.Effect);
 		}
 
-		private void checkBox1_CheckedChanged(object sender, EventArgs e)
+		private void ViewItem_CheckedChanged(object sender, EventArgs e)
 		{
 			if (UpdateLock <= 0)
 			{
@@ -1430,12 +1426,12 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		private void UpdateTreeDepthEnabled()
 		{
-			bool flag = drawNodesToolStripMenuItem.Checked && HasWorld && World.TreeEntity2 != null;
-			numericUpDown1.Enabled = flag;
-			label1.Enabled = flag;
+			bool Enabled = drawNodesToolStripMenuItem.Checked && HasWorld && World.TreeEntity2 != null;
+			numericUpDown1.Enabled = Enabled;
+			label1.Enabled = Enabled;
 		}
 
-		private void checkBox8_CheckedChanged(object sender, EventArgs e)
+		private void DrawNodesToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
 		{
 			UpdateTreeDepthEnabled();
 			if (UpdateLock <= 0)
@@ -1477,7 +1473,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 				if (selectedNode != null)
 				{
 					File file = (File)selectedNode.Tag;
-					if ((object)World.TreeEntity2?.File == file)
+					if (World.TreeEntity2?.File == file)
 					{
 						Unload();
 					}
@@ -1498,11 +1494,10 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 				{
 					return;
 				}
-				TreeNode selectedNode2 = explorerThemedTreeView1.SelectedNode;
-				if (selectedNode2 != null)
+				TreeNode selectedNode = explorerThemedTreeView1.SelectedNode;
+				if (selectedNode != null)
 				{
-					File obj = (File)selectedNode2.Tag;
-					Clipboard.SetText(obj.Path);
+					Clipboard.SetText(((File)selectedNode.Tag).Path);
 					e.SuppressKeyPress = true;
 				}
 			}
@@ -1568,13 +1563,13 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
 			{
 				Size clientSize = renderPanel1.Size;
-				bool flag = SwapChain.MultiSampleType == SharpDX.Direct3D9.MultisampleType.None;
-				using SharpDX.Direct3D9.Surface surface = SharpDX.Direct3D9.Surface.CreateRenderTarget(Program.Renderer.Device, clientSize.Width, clientSize.Height, SharpDX.Direct3D9.Format.X8R8G8B8, SwapChain.MultiSampleType, 0, flag);
+				bool Lockable = SwapChain.MultiSampleType == SharpDX.Direct3D9.MultisampleType.None;
+				using SharpDX.Direct3D9.Surface surface = SharpDX.Direct3D9.Surface.CreateRenderTarget(Program.Renderer.Device, clientSize.Width, clientSize.Height, SharpDX.Direct3D9.Format.X8R8G8B8, SwapChain.MultiSampleType, 0, Lockable);
 				Program.Renderer.Device.SetRenderTarget(0, surface);
 				ViewportManager.OnResize(clientSize);
 				Render();
 				ViewportManager.OnResize(renderPanel1.Size);
-				using Bitmap bitmap = Utility.SurfaceToBitmap(surface, flag);
+				using Bitmap bitmap = Utility.SurfaceToBitmap(surface, Lockable);
 				using Stream output = saveFileDialog.OpenFile();
 				bitmap.Save(output, System.Drawing.Imaging.ImageFormat.Png);
 			}
@@ -1712,22 +1707,21 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 		private void ResetEntitiesToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			UpdateLock++;
-			UpdateLock2++;
+			SettingsUpdateLock++;
 			Program.Settings.BeginUpdate();
 			try
 			{
 				foreach (ToolStripMenuItem viewEntitySettingItem in ViewEntitySettingItems)
 				{
 					viewEntitySettingItem.Checked = SettingItemDefaultValues[viewEntitySettingItem];
-					string[] array = SettingItemPaths[viewEntitySettingItem];
-					string settingPathName = GetSettingPathName(array, out var SubKey);
+					string settingPathName = GetSettingPathName(SettingItemPaths[viewEntitySettingItem], out var SubKey);
 					Program.Settings.Delete(settingPathName, SubKey);
 				}
 			}
 			finally
 			{
 				UpdateLock--;
-				UpdateLock2--;
+				SettingsUpdateLock--;
 				Program.Settings.EndUpdate();
 			}
 			UpdateActiveEntities();
@@ -2021,7 +2015,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawBoundsToolStripMenuItem.Name = "drawBoundsToolStripMenuItem";
 			this.drawBoundsToolStripMenuItem.Size = new Size(173, 22);
 			this.drawBoundsToolStripMenuItem.Text = "Draw bounds";
-			this.drawBoundsToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawBoundsToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// drawNodesToolStripMenuItem
 			// 
@@ -2029,7 +2023,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawNodesToolStripMenuItem.Name = "drawNodesToolStripMenuItem";
 			this.drawNodesToolStripMenuItem.Size = new Size(173, 22);
 			this.drawNodesToolStripMenuItem.Text = "Draw nodes";
-			this.drawNodesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox8_CheckedChanged);
+			this.drawNodesToolStripMenuItem.CheckedChanged += new EventHandler(this.DrawNodesToolStripMenuItem_CheckedChanged);
 			// 
 			// showNodeIndicesToolStripMenuItem
 			// 
@@ -2037,7 +2031,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNodeIndicesToolStripMenuItem.Name = "showNodeIndicesToolStripMenuItem";
 			this.showNodeIndicesToolStripMenuItem.Size = new Size(173, 22);
 			this.showNodeIndicesToolStripMenuItem.Text = "Show node indices";
-			this.showNodeIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNodeIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// fencesToolStripMenuItem
 			// 
@@ -2056,7 +2050,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem.Name = "drawToolStripMenuItem";
 			this.drawToolStripMenuItem.Size = new Size(179, 22);
 			this.drawToolStripMenuItem.Text = "Draw";
-			this.drawToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showChunkIndicesToolStripMenuItem
 			// 
@@ -2066,7 +2060,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showChunkIndicesToolStripMenuItem.Name = "showChunkIndicesToolStripMenuItem";
 			this.showChunkIndicesToolStripMenuItem.Size = new Size(179, 22);
 			this.showChunkIndicesToolStripMenuItem.Text = "Show chunk indices";
-			this.showChunkIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showChunkIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// intersectsToolStripMenuItem
 			// 
@@ -2105,7 +2099,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawBoundsToolStripMenuItem1.Name = "drawBoundsToolStripMenuItem1";
 			this.drawBoundsToolStripMenuItem1.Size = new Size(193, 22);
 			this.drawBoundsToolStripMenuItem1.Text = "Draw bounds";
-			this.drawBoundsToolStripMenuItem1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawBoundsToolStripMenuItem1.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showChunkIndicesToolStripMenuItem1
 			// 
@@ -2113,7 +2107,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showChunkIndicesToolStripMenuItem1.Name = "showChunkIndicesToolStripMenuItem1";
 			this.showChunkIndicesToolStripMenuItem1.Size = new Size(193, 22);
 			this.showChunkIndicesToolStripMenuItem1.Text = "Show chunk indices";
-			this.showChunkIndicesToolStripMenuItem1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showChunkIndicesToolStripMenuItem1.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// colourBySurfaceTypeToolStripMenuItem
 			// 
@@ -2124,7 +2118,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.colourBySurfaceTypeToolStripMenuItem.Name = "colourBySurfaceTypeToolStripMenuItem";
 			this.colourBySurfaceTypeToolStripMenuItem.Size = new Size(193, 22);
 			this.colourBySurfaceTypeToolStripMenuItem.Text = "Colour by surface type";
-			this.colourBySurfaceTypeToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.colourBySurfaceTypeToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// intersectionsToolStripMenuItem
 			// 
@@ -2143,7 +2137,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem1.Name = "drawToolStripMenuItem1";
 			this.drawToolStripMenuItem1.Size = new Size(141, 22);
 			this.drawToolStripMenuItem1.Text = "Draw";
-			this.drawToolStripMenuItem1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem1.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesToolStripMenuItem
 			// 
@@ -2153,7 +2147,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesToolStripMenuItem.Name = "showNamesToolStripMenuItem";
 			this.showNamesToolStripMenuItem.Size = new Size(141, 22);
 			this.showNamesToolStripMenuItem.Text = "Show names";
-			this.showNamesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// roadsToolStripMenuItem
 			// 
@@ -2172,7 +2166,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem2.Name = "drawToolStripMenuItem2";
 			this.drawToolStripMenuItem2.Size = new Size(141, 22);
 			this.drawToolStripMenuItem2.Text = "Draw";
-			this.drawToolStripMenuItem2.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem2.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesToolStripMenuItem1
 			// 
@@ -2182,7 +2176,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesToolStripMenuItem1.Name = "showNamesToolStripMenuItem1";
 			this.showNamesToolStripMenuItem1.Size = new Size(141, 22);
 			this.showNamesToolStripMenuItem1.Text = "Show names";
-			this.showNamesToolStripMenuItem1.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesToolStripMenuItem1.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// pathsToolStripMenuItem
 			// 
@@ -2201,7 +2195,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem3.Name = "drawToolStripMenuItem3";
 			this.drawToolStripMenuItem3.Size = new Size(235, 22);
 			this.drawToolStripMenuItem3.Text = "Draw";
-			this.drawToolStripMenuItem3.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem3.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesAndPointIndicesToolStripMenuItem
 			// 
@@ -2211,7 +2205,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesAndPointIndicesToolStripMenuItem.Name = "showNamesAndPointIndicesToolStripMenuItem";
 			this.showNamesAndPointIndicesToolStripMenuItem.Size = new Size(235, 22);
 			this.showNamesAndPointIndicesToolStripMenuItem.Text = "Show names and point indices";
-			this.showNamesAndPointIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesAndPointIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// locatorsToolStripMenuItem
 			// 
@@ -2230,7 +2224,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem4.Name = "drawToolStripMenuItem4";
 			this.drawToolStripMenuItem4.Size = new Size(141, 22);
 			this.drawToolStripMenuItem4.Text = "Draw";
-			this.drawToolStripMenuItem4.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem4.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesToolStripMenuItem2
 			// 
@@ -2240,7 +2234,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesToolStripMenuItem2.Name = "showNamesToolStripMenuItem2";
 			this.showNamesToolStripMenuItem2.Size = new Size(141, 22);
 			this.showNamesToolStripMenuItem2.Text = "Show names";
-			this.showNamesToolStripMenuItem2.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesToolStripMenuItem2.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// sphereTriggersToolStripMenuItem
 			// 
@@ -2259,7 +2253,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem5.Name = "drawToolStripMenuItem5";
 			this.drawToolStripMenuItem5.Size = new Size(141, 22);
 			this.drawToolStripMenuItem5.Text = "Draw";
-			this.drawToolStripMenuItem5.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem5.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesToolStripMenuItem3
 			// 
@@ -2267,7 +2261,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesToolStripMenuItem3.Name = "showNamesToolStripMenuItem3";
 			this.showNamesToolStripMenuItem3.Size = new Size(141, 22);
 			this.showNamesToolStripMenuItem3.Text = "Show names";
-			this.showNamesToolStripMenuItem3.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesToolStripMenuItem3.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// rectangularTriggersToolStripMenuItem
 			// 
@@ -2284,7 +2278,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.drawToolStripMenuItem6.Name = "drawToolStripMenuItem6";
 			this.drawToolStripMenuItem6.Size = new Size(141, 22);
 			this.drawToolStripMenuItem6.Text = "Draw";
-			this.drawToolStripMenuItem6.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.drawToolStripMenuItem6.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showNamesToolStripMenuItem4
 			// 
@@ -2292,7 +2286,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showNamesToolStripMenuItem4.Name = "showNamesToolStripMenuItem4";
 			this.showNamesToolStripMenuItem4.Size = new Size(141, 22);
 			this.showNamesToolStripMenuItem4.Text = "Show names";
-			this.showNamesToolStripMenuItem4.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showNamesToolStripMenuItem4.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// toolStripMenuItem5
 			// 
@@ -2339,7 +2333,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showFileNamesToolStripMenuItem.Name = "showFileNamesToolStripMenuItem";
 			this.showFileNamesToolStripMenuItem.Size = new Size(196, 22);
 			this.showFileNamesToolStripMenuItem.Text = "Show file names";
-			this.showFileNamesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showFileNamesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// showTreeNodeIndicesToolStripMenuItem
 			// 
@@ -2347,7 +2341,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			this.showTreeNodeIndicesToolStripMenuItem.Name = "showTreeNodeIndicesToolStripMenuItem";
 			this.showTreeNodeIndicesToolStripMenuItem.Size = new Size(196, 22);
 			this.showTreeNodeIndicesToolStripMenuItem.Text = "Show tree node indices";
-			this.showTreeNodeIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.checkBox1_CheckedChanged);
+			this.showTreeNodeIndicesToolStripMenuItem.CheckedChanged += new EventHandler(this.ViewItem_CheckedChanged);
 			// 
 			// toolStripMenuItem1
 			// 
