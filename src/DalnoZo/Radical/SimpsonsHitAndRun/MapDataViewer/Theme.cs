@@ -45,52 +45,52 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
         public bool DisposePanToolCursorClose;
 
         /// <summary>
-        /// The main colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldFenceEntity"/> entities.
+        /// The main colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.FenceEntity"/> entities.
         /// </summary>
         public Color WorldFenceEntityColour;
 
         /// <summary>
-        /// The normal colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldFenceEntity"/> entities.
+        /// The normal colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.FenceEntity"/> entities.
         /// </summary>
         public Color WorldFenceEntityColourNormal;
 
         /// <summary>
-        /// The colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldIntersectionEntity"/> entities.
+        /// The colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.IntersectionEntity"/> entities.
         /// </summary>
         public Color WorldIntersectionEntityColour;
 
         /// <summary>
-        /// The colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldLocatorEntity"/> entities that have a trigger volume.
+        /// The colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.LocatorEntity"/> entities that have a trigger volume.
         /// </summary>
         public Color WorldLocatorEntityTriggerVolumeEntityColour;
 
         /// <summary>
-        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldLocatorEntity"/> entities.
+        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.LocatorEntity"/> entities.
         /// </summary>
         public Color WorldLocatorEntityColour;
 
         /// <summary>
-        /// The colour of the start of a <see cref="WorldPathEntitySegmentEntity"/>.
+        /// The colour of the start of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.PathEntity.SegmentEntity"/>.
         /// </summary>
         public Color WorldPathEntitySegmentEntityColourStart;
 
         /// <summary>
-        /// The colour of the end of a <see cref="WorldPathEntitySegmentEntity"/>.
+        /// The colour of the end of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.PathEntity.SegmentEntity"/>.
         /// </summary>
         public Color WorldPathEntitySegmentEntityColourEnd;
 
         /// <summary>
-        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldRoadEntity"/> entities.
+        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.RoadEntity"/> entities.
         /// </summary>
         public Color WorldRoadEntityColour;
 
         /// <summary>
-        /// The default colour for <see cref="WorldTreeNodeEntity"/> nodes.
+        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.TreeEntity.Node2"/> nodes.
         /// </summary>
         public Color WorldTreeEntityNodeColour;
 
         /// <summary>
-        /// The default colour for <see cref="WorldTreeEntity"/> objects.
+        /// The default colour for <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.TreeEntity"/> objects.
         /// </summary>
         public Color WorldTreeEntityColour;
 
@@ -115,17 +115,17 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer {
         public Color RendererUtilityTextDropShadowColour;
 
         /// <summary>
-        /// The colours that a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldIntersectEntity"/> could be.
+        /// The colours that a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.IntersectEntity"/> could be.
         /// </summary>
         public readonly Dictionary<byte, Color> WorldIntersectEntityColours = new Dictionary<byte, Color>();
 
         /// <summary>
-        /// The colour of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldIntersectEntity"/>.
+        /// The colour of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.IntersectEntity"/>.
         /// </summary>
         public Color WorldIntersectEntityColour;
 
         /// <summary>
-        /// The colour of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.WorldIntersectEntity"/>'s bounds.
+        /// The colour of a <see cref="DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer.World.IntersectEntity"/>'s bounds.
         /// </summary>
         public Color WorldIntersectEntityBoundsColour;
 

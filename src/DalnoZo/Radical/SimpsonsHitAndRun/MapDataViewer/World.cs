@@ -586,15 +586,15 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 						Vector3[] Positions = new Vector3[]
 						{
-							Vector3.TransformCoordinate(new Vector3(-HalfWidth, -HalfHeight, Math.Max(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(+HalfWidth, -HalfHeight, Math.Max(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(+HalfWidth, +HalfHeight, Math.Max(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(-HalfWidth, +HalfHeight, Math.Max(0f - this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(-HalfWidth, -HalfHeight, Math.Max(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(+HalfWidth, -HalfHeight, Math.Max(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(+HalfWidth, +HalfHeight, Math.Max(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(-HalfWidth, +HalfHeight, Math.Max(-this.Chunk.Data.Distance, 0f)), Transform),
 
-							Vector3.TransformCoordinate(new Vector3(-HalfWidth, -HalfHeight, Math.Min(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(+HalfWidth, -HalfHeight, Math.Min(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(+HalfWidth, +HalfHeight, Math.Min(0f - this.Chunk.Data.Distance, 0f)), Transform),
-							Vector3.TransformCoordinate(new Vector3(-HalfWidth, +HalfHeight, Math.Min(0f - this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(-HalfWidth, -HalfHeight, Math.Min(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(+HalfWidth, -HalfHeight, Math.Min(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(+HalfWidth, +HalfHeight, Math.Min(-this.Chunk.Data.Distance, 0f)), Transform),
+							Vector3.TransformCoordinate(new Vector3(-HalfWidth, +HalfHeight, Math.Min(-this.Chunk.Data.Distance, 0f)), Transform),
 						};
 
 						BoundingBox = BoundingBox.FromPoints(Positions);

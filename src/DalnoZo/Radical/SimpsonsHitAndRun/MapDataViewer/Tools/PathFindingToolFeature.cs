@@ -31,7 +31,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
         private readonly Dictionary<RoadEntity.SegmentEntity.Side, SideNode> SideNodes = new Dictionary<RoadEntity.SegmentEntity.Side, SideNode>();
         private Node StartNode;
-        private Node EndNode2;
+        private Node EndNode;
         private List<Node> Path;
 
         public PathFindingToolFeature(MainWindow MainWindow, bool AllowBackwards, bool AllowNoTraffic, bool AllowUTurns, bool AllowNoDrag)
@@ -346,16 +346,16 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
             }
             if (EndNode1 != null)
             {
-                this.EndNode2 = new PositionNode(EndPosition.Value);
-                EndNode1.Neighbours.Add(EndNode2);
+                this.EndNode = new PositionNode(EndPosition.Value);
+                EndNode1.Neighbours.Add(EndNode);
             }
             else
             {
-                this.EndNode2 = null;
+                this.EndNode = null;
             }
-            if (EndNode2 != null)
+            if (EndNode != null)
             {
-                Path = AStar(this.StartNode, EndNode2);
+                Path = AStar(this.StartNode, EndNode);
             }
             else
             {
@@ -374,11 +374,11 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
             {
                 for (int i = -1; i < Path.Count - 1; i++)
                 {
-                    if (i == -1 && EndNode2 == null)
+                    if (i == -1 && EndNode == null)
                     {
                         continue;
                     }
-                    Node Item1 = i < 0 ? EndNode2 : Path[i];
+                    Node Item1 = i < 0 ? EndNode : Path[i];
                     Node Item2 = Path[i + 1];
                     Vector3 Delta = Item2.Position - Item1.Position;
                     Delta.Y = 0;
@@ -539,12 +539,12 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
             for (int i = Path.Count; i > 0;)
             {
                 i--;
-                if (i < 1 && EndNode2 == null)
+                if (i < 1 && EndNode == null)
                 {
                     break;
                 }
                 Node Node1 = Path[i];
-                Node Node2 = i > 0 ? Path[i - 1] : EndNode2;
+                Node Node2 = i > 0 ? Path[i - 1] : EndNode;
                 RendererUtility.DrawLine(Node1.Position, Node2.Position, MeasureColour, MeasureColour);
             }
         }
