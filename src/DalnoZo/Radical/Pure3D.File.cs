@@ -41,7 +41,7 @@ namespace DalnoZo.Radical
 				var R = new BinaryReader(Stream);
 				var StartPosition = R.BaseStream.Position;
 				
-				var FourCC = (uint)R.ReadUInt32();
+				var FourCC = R.ReadUInt32();
 				
 				if (FourCC == Signature)
 				{
@@ -65,7 +65,7 @@ namespace DalnoZo.Radical
 					R = new BinaryReader(Stream);
 					StartPosition = 0;
 					
-					FourCC = (uint)R.ReadUInt32();
+					FourCC = R.ReadUInt32();
 					
 					if (FourCC == Signature)
 					{
@@ -92,7 +92,7 @@ namespace DalnoZo.Radical
 					R = new BinaryReader(Stream);
 					StartPosition = 0;
 					
-					FourCC = (uint)R.ReadUInt32();
+					FourCC = R.ReadUInt32();
 					
 					if (FourCC == Signature)
 					{

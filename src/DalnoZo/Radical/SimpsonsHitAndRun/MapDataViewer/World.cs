@@ -265,7 +265,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 					string MessageText = "The file \"" + File.ToString() + "\" contains an invalid chunk (" + Chunk.ToString() + ") at index " + Index.ToString() + ".\n\n" + Exception.ToString();
 
-					if(Message.Show(MessageText, MainWindow.Text, Message.Buttons.OKCancel, Message.Icon.Warning, MainWindow) == DialogResult.Cancel)
+					if(MessageBox.Show(MainWindow, MessageText, MainWindow.Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.Cancel)
 					{
 						break;
 					}
