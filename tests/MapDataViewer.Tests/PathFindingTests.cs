@@ -6,9 +6,9 @@ using Xunit;
 namespace MapDataViewer.Tests
 {
     /// <summary>
-    /// The rules that the jobs rest on.
+    /// The rules the Measure Roads tool finds its paths by.
     /// </summary>
-    public class RuleTests
+    public class PathFindingTests
     {
         /// <summary>The length along the roads from one world point to another, or null where no path goes.</summary>
         static float? Measure(Viewer Viewer, bool AllowBackwards, bool AllowUTurns, float X1, float Z1, float X2, float Z2)

@@ -9,9 +9,9 @@ using Point = System.Drawing.Point;
 namespace MapDataViewer.Tests
 {
     /// <summary>
-    /// Each job of the viewer, run through the window's own handlers on the test map.
+    /// What the viewer does, run through the window's own handlers on the test map.
     /// </summary>
-    public class JobTests
+    public class MainWindowTests
     {
         static string Terra() => TestMap.Write(Viewer.MapDirectory());
 
@@ -43,7 +43,7 @@ namespace MapDataViewer.Tests
         [Fact]
         public void DroppedFilesOpen() => Viewer.Run(() =>
         {
-            var Terra = JobTests.Terra();
+            var Terra = MainWindowTests.Terra();
             using (var Viewer = new Viewer(new string[0]))
             {
                 var Data = new DataObject(DataFormats.FileDrop, new[] { Terra, Path.Combine(Path.GetDirectoryName(Terra), "zone2.p3d") });
@@ -113,7 +113,7 @@ namespace MapDataViewer.Tests
                 Assert.False(Viewer.Window.HasWorld);
                 Assert.False(Viewer.Item("unloadToolStripMenuItem").Enabled);
 
-                var Terra = JobTests.Terra();
+                var Terra = MainWindowTests.Terra();
                 Viewer.Window.Initialise(new[] { Terra });
                 Viewer.Click("unloadToolStripMenuItem");
                 Assert.False(Viewer.Window.HasWorld);
