@@ -155,7 +155,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
             return (Node2.Position - Node1.Position).Length();
         }
 
-        private float DistanceBetweeen(Node Node1, Node Node2)
+        private float DistanceBetween(Node Node1, Node Node2)
         {
             return (Node2.Position - Node1.Position).Length();
         }
@@ -286,7 +286,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
                     {
                         continue; // Ignore the Neighbour which is already evaluated.
                     }
-                    float TentativeGScore = GetScore(GScore, Current) + DistanceBetweeen(Current, Neighbour);
+                    float TentativeGScore = GetScore(GScore, Current) + DistanceBetween(Current, Neighbour);
                     if (!OpenSet.Contains(Neighbour))
                     {
                         OpenSet.Add(Neighbour);
