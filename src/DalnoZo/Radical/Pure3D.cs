@@ -293,6 +293,7 @@ namespace DalnoZo.Radical
                 foreach (Chunk Child in Children)
                 {
                     Chunk ClonedChild = Child.Clone(File);
+                    ClonedChild.Parent = Clone;
                     Clone.Children.Add(ClonedChild);
                 }
 
