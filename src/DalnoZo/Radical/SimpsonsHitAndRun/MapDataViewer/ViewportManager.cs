@@ -57,6 +57,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			{
 				MainWindow.ActiveWorldViewports.Remove(WorldViewport);
 			}
+			DockedViewports.Remove(Viewport);
 		}
 
 		public void Clear()
@@ -64,6 +65,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 			ActiveViewports.Clear();
 			ActiveInputViewports.Clear();
 			MainWindow.ActiveWorldViewports.Clear();
+			DockedViewports.Clear();
 		}
 
 		public void Draw()

@@ -857,8 +857,11 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 					AddSegmentEntity(new World.RoadEntity.SegmentEntity(this, (Chunk<RoadSegmentData>)SegmentChunk));
 				}
 
-				BoundingSphere = SegmentEntities[0].BoundingSphere;
-				BoundingBox = SegmentEntities[0].BoundingBox;
+				if(SegmentEntities.Count > 0)
+				{
+					BoundingSphere = SegmentEntities[0].BoundingSphere;
+					BoundingBox = SegmentEntities[0].BoundingBox;
+				}
 
 				for(int i = 1;i < SegmentEntities.Count;i++)
 				{

@@ -17,7 +17,7 @@ namespace DalnoZo.Radical.SimpsonsHitAndRun.MapDataViewer
 
 		public override void OnMouseWheel(int Delta)
 		{
-			base.OnMouseMove();
+			base.OnMouseWheel(Delta);
 			ZoomAndRotateFeature.OnMouseWheel(Delta);
 		}
 
